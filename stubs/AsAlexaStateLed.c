@@ -5,17 +5,20 @@
 int InitializeAlexaLedDevice(void)
 {
     printf("LED initialized\n");
-    return fflush(stdout) == 0;
+    fflush(stdout);
+    return 1;
 }
 
 int CallAlexaLedDevice(int uiState)
 {
     printf("LED state %d\n", uiState);
-    return fflush(stdout) == 0;
+    fflush(stdout);
+    return 1;
 }
 
 int UninitializeAlexaLedDevice(void)
 {
     printf("LED uninitialized\n");
-    return fflush(stdout) == 0;
+    fflush(stdout);
+    return 1;
 }
