@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -14,25 +15,32 @@ namespace AsAlexaStateHandler.Example
     {
         static void Main(string[] args)
         {
-            Run(args).GetAwaiter().GetResult();
-            // .NET runs no finalizers at exit; the plug-in's finalizer releases the LED device.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
+            List<WeakReference> released = Run(args).GetAwaiter().GetResult();
+            // .NET runs no finalizers at exit; the plug-in's finalizer releases the LED device. The
+            // pool thread that finished the last state change may hold a plug-in a moment longer.
+            while (released.Exists(handler => handler.IsAlive))
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static async Task Run(string[] args)
+        static async Task<List<WeakReference>> Run(string[] args)
         {
+            var released = new List<WeakReference>();
             using (var container = new CompositionContainer(new DirectoryCatalog(AppContext.BaseDirectory)))
             {
                 foreach (IAlexaStateHandler handler in container.GetExportedValues<IAlexaStateHandler>())
                 {
+                    released.Add(new WeakReference(handler));
                     foreach (string state in args)
                     {
                         await handler.OnStateChangedAsync(Enum.Parse<AlexaState>(state));
                     }
                 }
             }
+            return released;
         }
     }
 }
