@@ -131,7 +131,9 @@ namespace AsAlexaStateHandler
         /// <returns>true if the LED device was successfully called</returns>
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         private delegate bool wInitializeAlexaLedDevice();
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         private delegate bool wUninitializeAlexaLedDevice();
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         private delegate bool wCallAlexaLedDevice(int uiState);
     }
 
