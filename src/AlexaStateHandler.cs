@@ -31,14 +31,14 @@ namespace AsAlexaStateHandler
         AlexaStateHandler()
         {
             // create Path and file name to LED Dll. Expected in same folder as Executable. 
-            string dir = System.Reflection.Assembly.GetExecutingAssembly().Location;
+            string location = System.Reflection.Assembly.GetExecutingAssembly().Location;
             // If the path has no backslash, last is -1, the copied length is 0, and only the file
             // name is passed to LoadLibrary. For "C:\App\Plugin.dll", last is 6 and "C:\App\" is
             // kept, trailing backslash included.
-            int last = dir.LastIndexOf('\\');
+            int last = location.LastIndexOf('\\');
             // Copies the folder part of the path, including its trailing separator, into a builder
             // with an initial capacity of 260.
-            StringBuilder path = new StringBuilder(dir, 0, last + 1, 260);
+            StringBuilder path = new StringBuilder(location, 0, last + 1, 260);
             path.Append("AsAlexaStateLed.dll");
 
             // try to load library
